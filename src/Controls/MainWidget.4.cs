@@ -1,0 +1,160 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using System.IO;
+using System.Drawing.Drawing2D;
+using NAudio.Wave;
+using System.Timers;
+using Newtonsoft.Json;
+using Microsoft.Win32;
+using System.Media;
+
+namespace DralaVel.Controls
+{
+    public partial class MainWidget : Form
+    {
+        /// <summary>
+        /// Accepts either a colour name or "r, g, b" text. Anything unparseable, out of the 0-255
+        /// range, or with fewer than three parts falls back to White, so a bad settings value never
+        /// stops loading.
+        /// </summary>
+        private Color ParseColor(string colorStr)
+        {
+            try
+            {
+                // Text without a comma goes to FromName, which does not throw on an unknown name
+                // and returns an empty colour instead of White.
+                if (!colorStr.Contains(","))
+                {
+                    return Color.FromName(colorStr);
+                }
+
+                string[] parts = colorStr.Split(',');
+                // Parts after the third are ignored, so "10,20,30,40" reads as RGB and does not
+                // read as ARGB.
+                if (parts.Length >= 3)
+                {
+                    int r = int.Parse(parts[0].Trim());
+                    int g = int.Parse(parts[1].Trim());
+                    int b = int.Parse(parts[2].Trim());
+                    return Color.FromArgb(r, g, b);
+                }
+
+                return Color.White;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine($"Ошибка парсинга цвета '{colorStr}': {ex.Message}");
+                // A null string also lands here, because Contains throws before any parsing.
+                return Color.White;
+            }
+        }
+
+        /// <summary>
+        /// The program folder takes priority over the profile folder. When neither file exists, the
+        /// program folder is returned, so the first save creates the file beside the executable.
+        /// </summary>
+        private string GetSettingsPath()
+        {
+            // 1. СНАЧАЛА проверяем папку программы
+            string exeDir = Path.Combine(Application.StartupPath, "dralavel_settings.json");
+            if (File.Exists(exeDir))
+            {
+                Console.WriteLine($"Найден файл настроек в папке программы: {exeDir}");
+                return exeDir;
+            }
+
+            // 2. Если нет - проверяем AppData
+            string appData = Path.Combine(
+                Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+                "DralaVel",
+                "dralavel_settings.json");
+
+            if (File.Exists(appData))
+            {
+                Console.WriteLine($"Найден файл настроек в AppData: {appData}");
+                return appData;
+            }
+
+            // 3. Если нет ни там ни там - сохраняем в папку программы
+            Console.WriteLine($"Файл настроек не найден, будет создан в: {exeDir}");
+            return exeDir;
+        }
+
+        /// <summary>
+        /// All failures, including a read-only program folder, are only logged, so a failed save
+        /// leaves the previous file unchanged and the caller is not told.
+        /// </summary>
+        public void SaveSettings()
+        {
+            try
+            {
+                // 1. Выбираем подходящий путь для сохранения
+                string settingsPath = GetSettingsPath();
+                Console.WriteLine($"=== СОХРАНЕНИЕ НАСТРОЕК ===");
+                Console.WriteLine($"Путь: {settingsPath}");
+                Console.WriteLine($"Размер виджета: {currentDial.WidgetSize}");
+                Console.WriteLine($"Время будильника: {alarmSettings.AlarmTime:HH:mm}");
+                Console.WriteLine($"Будильник активен: {alarmSettings.IsEnabled}");
+                Console.WriteLine($"Показывать секундную: {currentDial.ShowSecondHand}");
+
+                // 2. Формируем JSON
+                string json = JsonConvert.SerializeObject(new
+                {
+                    Appearance = new
+                    {
+                        NumbersColor = currentDial.NumbersColor,
+                        HourHandColor = currentDial.HourHandColor,
+                        MinuteHandColor = currentDial.MinuteHandColor,
+                        SecondHandColor = currentDial.SecondHandColor,
+                        Is3DNumbers = currentDial.Is3DNumbers,
+                        DialBackgroundColor = currentDial.DialBackgroundColor,
+                        DialBorderColor1 = currentDial.DialBorderColor1,
+                        DialBorderColor2 = currentDial.DialBorderColor2,
+                        FontName = currentDial.FontName,
+                        ShowSecondHand = currentDial.ShowSecondHand,
+                        TimeOffsetHours = currentDial.TimeOffsetHours,
+                        TimeOffsetMinutes = currentDial.TimeOffsetMinutes,
+                        ShowInTaskbar = currentDial.ShowInTaskbar,
+                        RunAtStartup = currentDial.RunAtStartup,
+                        WidgetSize = currentDial.WidgetSize,
+                        BorderWidth = currentDial.BorderWidth,
+                        ShowDate = currentDial.ShowDate
+                    },
+                    Alarm = new
+                    {
+                        IsEnabled = alarmSettings.IsEnabled,
+                        AlarmTime = new DateTime(2000, 1, 1,
+                            alarmSettings.AlarmTime.Hour,
+                            alarmSettings.AlarmTime.Minute, 0),
+                        SoundPath = alarmSettings.SoundPath,
+                        PlayDurationMinutes = alarmSettings.PlayDurationMinutes,
+                        IsLooping = alarmSettings.IsLooping
+                    },
+                    Other = new
+                    {
+                        IsTopMost = isTopMost,
+                        WidgetPosition = $"{Location.X}, {Location.Y}",
+                        ShowInTaskbar ,
+                    }
+                }, Formatting.Indented);
+
+                File.WriteAllText(settingsPath, json);
+                Console.WriteLine("Настройки успешно сохранены");
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine($"Ошибка сохранения: {ex.Message}");
+            }
+        }
+
+        private void SetDefaultSizeAndPosition()
+        {
+            // Используем минимальный размер (450x450 по умолчанию)
+            this.Size = new Size(450, 450);
+            // Zero marks the minimum size, and it must match the 450x450 set on the form just
+            // above it.
+            currentDial.WidgetSize = 0; // 0 = минимальный размер
+        }
+    }
+}
