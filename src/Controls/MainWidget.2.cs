@@ -14,19 +14,7 @@ namespace DralaVel.Controls
 {
     public partial class MainWidget : Form
     {
-        private DialModel currentDial;
-        private AlarmSettings alarmSettings;
-        Button alarmButton;
-        Button settingsButton;
-        Button closeButton;
-        private SoundPlayer alarmSound;
-        private bool isAlarmRinging = false;
-        private float alarmOpacity = 0f;
-        Timer alarmDurationTimer;
-        private WaveOutEvent currentWaveOut;
         dynamic currentWmp;
-
-        bool showDate = false;
 
         private void DrawClock(Graphics g)
         {

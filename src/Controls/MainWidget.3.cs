@@ -1,5 +1,4 @@
 using DralaVel.Models;
-using DralaVel.Properties;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using NAudio.Wave;

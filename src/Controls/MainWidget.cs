@@ -39,7 +39,6 @@ namespace DralaVel.Controls
         private bool alarmHandShow;
         private Timer alarmDurationTimer;
         private NAudio.Wave.WaveOutEvent currentWaveOut;
-        private object currentWmp;
         private bool showDate = true;
         private string dateText = "";
 
