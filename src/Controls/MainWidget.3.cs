@@ -94,10 +94,10 @@ namespace DralaVel.Controls
                     if (allSettings.CurrentDial.RunAtStartup != null)
                         settingsDial.RunAtStartup = allSettings.CurrentDial.RunAtStartup;
 
-                    // The date flag is written straight to the form field, not to the dial model,
-                    // so it takes effect even though currentDial is assigned later.
+                    // The date flag goes to the form field, which draws the badge, and to the dial
+                    // model, which the settings dialog shows and the next save writes.
                     if (allSettings.CurrentDial.ShowDate != null)
-                        showDate = allSettings.CurrentDial.ShowDate;
+                        showDate = settingsDial.ShowDate = allSettings.CurrentDial.ShowDate;
 
                     if (allSettings.CurrentDial.BorderWidth != null)
                     {

@@ -101,7 +101,7 @@ namespace DralaVel.Controls
                 // 2. Формируем JSON
                 string json = JsonConvert.SerializeObject(new
                 {
-                    Appearance = new
+                    CurrentDial = new
                     {
                         NumbersColor = currentDial.NumbersColor,
                         HourHandColor = currentDial.HourHandColor,
@@ -121,7 +121,7 @@ namespace DralaVel.Controls
                         BorderWidth = currentDial.BorderWidth,
                         ShowDate = currentDial.ShowDate
                     },
-                    Alarm = new
+                    AlarmSettings = new
                     {
                         IsEnabled = alarmSettings.IsEnabled,
                         AlarmTime = new DateTime(2000, 1, 1,
@@ -131,12 +131,9 @@ namespace DralaVel.Controls
                         PlayDurationMinutes = alarmSettings.PlayDurationMinutes,
                         IsLooping = alarmSettings.IsLooping
                     },
-                    Other = new
-                    {
-                        IsTopMost = isTopMost,
-                        WidgetPosition = $"{Location.X}, {Location.Y}",
-                        ShowInTaskbar ,
-                    }
+                    IsTopMost = isTopMost,
+                    WindowLocation = $"{Location.X}, {Location.Y}",
+                    ShowInTaskbar ,
                 }, Formatting.Indented);
 
                 File.WriteAllText(settingsPath, json);

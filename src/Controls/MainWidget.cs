@@ -69,7 +69,6 @@ namespace DralaVel.Controls
             // Only the drawn clock and badges remain visible and clickable.
             this.TransparencyKey = Color.Black;
             this.DoubleBuffered = true;
-            this.ShowInTaskbar = true;
             // Manual placement lets a saved Location take effect instead of being replaced by
             // Windows' default position.
             this.StartPosition = FormStartPosition.Manual;
