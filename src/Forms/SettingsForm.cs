@@ -289,6 +289,14 @@ namespace DralaVel.Forms {
                 this.ApplyChanges();
             };
 
+            // ApplyChanges reads both offset boxes, so a change in either one is applied and saved
+            // at once.
+            EventHandler offsetChanged = delegate(object s, EventArgs e) {
+                this.ApplyChanges();
+            };
+            this.numTimeOffsetHours.ValueChanged += offsetChanged;
+            this.numTimeOffsetMinutes.ValueChanged += offsetChanged;
+
             tab.Controls.Add(lblOffset);
             tab.Controls.Add(this.numTimeOffsetHours);
             tab.Controls.Add(lblHours);
@@ -723,6 +731,13 @@ namespace DralaVel.Forms {
                 ForeColor = Color.White
             };
 
+            // Duration and looping change the widget's own alarm settings object, then the widget
+            // saves them.
+            this.numPlayDuration.ValueChanged += delegate(object s, EventArgs e) {
+                this.alarmSettings.PlayDurationMinutes = (int)this.numPlayDuration.Value;
+                this.parentWidget.SaveSettings();
+            };
+
             y += 45;
             AddLine(tab, x, y);
             y += 15;
@@ -733,6 +748,11 @@ namespace DralaVel.Forms {
                 ForeColor = Color.White, BackColor = Color.Transparent,
                 Font = new Font("Segoe UI", 10F), 
                 Checked = this.alarmSettings.IsLooping
+            };
+
+            this.chkLoopSound.CheckedChanged += delegate(object s, EventArgs e) {
+                this.alarmSettings.IsLooping = this.chkLoopSound.Checked;
+                this.parentWidget.SaveSettings();
             };
 
             y += 45;
@@ -1015,8 +1035,8 @@ namespace DralaVel.Forms {
 
         /// <summary>
         /// Collects every change, applies it to the widget and saves it. The offset, second hand,
-        /// 3D and font values are read from their controls, so each change to those takes effect on
-        /// the next call.
+        /// 3D and font values are read from their controls, and each of those controls calls this
+        /// when it changes.
         /// </summary>
         private void ApplyChanges() {
             this.currentSettings.TimeOffsetHours = (int)this.numTimeOffsetHours.Value;
