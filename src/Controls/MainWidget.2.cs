@@ -560,6 +560,7 @@ namespace DralaVel.Controls
         public void SetShowDate(bool show)
         {
             showDate = show;
+            currentDial.ShowDate = show;
             Invalidate();
             SaveSettings();
         }
