@@ -12,10 +12,12 @@ namespace DralaVel.Tests
     public class RuleTests : WidgetTestBase
     {
         [Fact]
-        public void TheAlarmRingsOnlyAtSecondZeroOfItsOwnHourAndMinute()
+        public void TheAlarmRingsOnlyOnTheFirstTickOfItsOwnHourAndMinute()
         {
             var widget = StartWidget();
             widget.UpdateAlarmEnabled(true);
+            // Тики идут только из теста, как у таймера, который запаздывает.
+            Field<Timer>(widget, "clockTimer").Stop();
 
             DateTime now = WaitForSecondZero(widget);
             widget.UpdateAlarmTime(now.AddHours(1));
@@ -29,6 +31,13 @@ namespace DralaVel.Tests
             widget.UpdateAlarmTime(now);
             Call(widget, "CheckAlarm");
             Assert.False(Field<bool>(widget, "isAlarmRinging"));
+
+            // Тик пропустил секунду 0 минуты будильника и пришёл на секунде 1.
+            widget.UpdateAlarmTime(now.AddMinutes(1));
+            WaitForSecondZero(widget);
+            Pump(1100);
+            Call(widget, "CheckAlarm");
+            Assert.True(Field<bool>(widget, "isAlarmRinging"));
         }
 
         [Fact]

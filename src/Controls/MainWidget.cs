@@ -34,6 +34,7 @@ namespace DralaVel.Controls
         private Button closeButton;
         private SoundPlayer alarmSound;
         private bool isAlarmRinging;
+        private DateTime lastAlarmCheck;
         private Timer alarmAnimationTimer;
         private float alarmOpacity = 0f;
         private bool alarmHandShow;
@@ -551,19 +552,22 @@ namespace DralaVel.Controls
         }
 
         /// <summary>
-        /// The alarm fires only when a tick falls on second 0 of the alarm minute. A tick delayed
-        /// past that second misses it for the day. isAlarmRinging stops a second start while one is
-        /// playing.
+        /// The alarm fires on the first tick of the alarm minute: the one on second 0, or the one
+        /// after a delayed tick skipped that second. The previous tick's time is kept even while the
+        /// alarm is off, so turning it on later in that minute does not fire it. isAlarmRinging
+        /// stops a second start while one is playing.
         /// </summary>
         private void CheckAlarm()
         {
+            DateTime previousCheck = lastAlarmCheck;
+            lastAlarmCheck = GetCurrentTimeWithOffset();
             if (!alarmSettings.IsEnabled || isAlarmRinging) return;
 
-            var currentTime = GetCurrentTimeWithOffset();
+            var currentTime = lastAlarmCheck;
 
             if (currentTime.Hour == alarmSettings.AlarmTime.Hour &&
                 currentTime.Minute == alarmSettings.AlarmTime.Minute &&
-                currentTime.Second == 0)
+                (currentTime.Second == 0 || previousCheck.Minute != currentTime.Minute))
             {
                 // The tick already runs on the UI thread. Invoke here simply runs TriggerAlarm
                 // synchronously.
