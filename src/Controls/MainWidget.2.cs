@@ -514,11 +514,11 @@ namespace DralaVel.Controls
 
             // The preferred spot is 10 pixels to the right of the widget. If that overflows, the
             // window goes to the left. If that overflows too, it goes above, and if above is off
-            // screen it goes below. Only the primary screen's working area is checked.
+            // screen it goes below. The working area of the widget's own screen is checked.
             Point preferredLocation = new Point(this.Location.X + this.Width + 10, this.Location.Y);
 
             // проверка, не выходит ли за экран, вправо
-            var workingArea = Screen.PrimaryScreen.WorkingArea;
+            var workingArea = Screen.FromControl(this).WorkingArea;
 
             if (preferredLocation.X + settingsForm.Width > workingArea.Right)
             {

@@ -298,14 +298,14 @@ namespace DralaVel.Controls
         }
 
         /// <summary>
-        /// Only the primary screen's working area is used, and its Width and Height serve as bounds
-        /// from zero. The window may hang past the edges by the offsets, which lets transparent
-        /// margins go off-screen. Example, 1920-wide area and 450-wide window: X is clamped to
-        /// -45…1540.
+        /// The working area of the screen that holds most of the window bounds it, so the widget can
+        /// sit on any monitor and beside a taskbar on any edge. The window may hang past the edges
+        /// by the offsets, which lets transparent margins go off-screen. Example, 1920-wide area
+        /// from 0 and 450-wide window: X is clamped to -45…1540.
         /// </summary>
         private void ConstrainToScreen()
         {
-            Rectangle screen = Screen.PrimaryScreen.WorkingArea;
+            Rectangle screen = Screen.FromControl(this).WorkingArea;
             int newX = this.Location.X;
             int newY = this.Location.Y;
 
@@ -318,20 +318,20 @@ namespace DralaVel.Controls
                 default: leftOffset = 45; topOffset = 30; rightOffset = 70; bottomOffset = 25; break;
             }
 
-            int minX = -leftOffset;
-            int minY = -topOffset;
-            int maxX = screen.Width - this.Width + rightOffset;
-            int maxY = screen.Height - this.Height + bottomOffset;
+            int minX = screen.Left - leftOffset;
+            int minY = screen.Top - topOffset;
+            int maxX = screen.Right - this.Width + rightOffset;
+            int maxY = screen.Bottom - this.Height + bottomOffset;
 
             newX = Math.Max(minX, Math.Min(maxX, newX));
             newY = Math.Max(minY, Math.Min(maxY, newY));
 
             // This is a second safeguard that recentres the window when it ends up more than 100
             // px outside the area.
-            if (newX + this.Width < -100 || newX > screen.Width + 100)
-                newX = (screen.Width - this.Width) / 2;
-            if (newY + this.Height < -100 || newY > screen.Height + 100)
-                newY = (screen.Height - this.Height) / 2;
+            if (newX + this.Width < screen.Left - 100 || newX > screen.Right + 100)
+                newX = screen.Left + (screen.Width - this.Width) / 2;
+            if (newY + this.Height < screen.Top - 100 || newY > screen.Bottom + 100)
+                newY = screen.Top + (screen.Height - this.Height) / 2;
 
             // Location is only set when a value changed. Setting it fires Move again, so this
             // check stops the move handler from calling itself without end.
@@ -398,7 +398,7 @@ namespace DralaVel.Controls
                     break;
             }
          
-            Rectangle screen = Screen.PrimaryScreen.WorkingArea;
+            Rectangle screen = Screen.FromControl(this).WorkingArea;
             if (showX + contextMenu.Width > screen.Right)
                 showX = screen.Right - contextMenu.Width;
             if (showX < screen.Left)
