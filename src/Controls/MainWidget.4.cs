@@ -23,10 +23,11 @@ namespace DralaVel.Controls
             try
             {
                 // Text without a comma goes to FromName, which does not throw on an unknown name
-                // and returns an empty colour instead of White.
+                // but returns an empty colour, so only a known name is kept.
                 if (!colorStr.Contains(","))
                 {
-                    return Color.FromName(colorStr);
+                    Color namedColor = Color.FromName(colorStr);
+                    return namedColor.IsKnownColor ? namedColor : Color.White;
                 }
 
                 string[] parts = colorStr.Split(',');
