@@ -135,10 +135,13 @@ namespace DralaVel.Tests
             widget.Location = new Point(10, 10);
             Form opened = null;
             int tabs = 0;
+            Button close = null;
+            // После закрытия окно освобождается, поэтому его элементы читаются, пока оно открыто.
             WhenDialogOpens(dialog =>
             {
                 opened = dialog;
                 tabs = Find<TabControl>(dialog, t => true).TabPages.Count;
+                close = Find<Button>(dialog, b => b.Text == "ЗАКРЫТЬ");
             });
 
             widget.Controls.OfType<Button>().Single(b => b.Text == "⚙").PerformClick();
@@ -146,7 +149,7 @@ namespace DralaVel.Tests
             Assert.IsType<SettingsForm>(opened);
             Assert.Equal(4, tabs);
             Assert.Equal(new Point(widget.Right + 10, widget.Top), opened.Location);
-            Assert.NotNull(Find<Button>(opened, b => b.Text == "ЗАКРЫТЬ"));
+            Assert.NotNull(close);
         }
 
         [Fact]

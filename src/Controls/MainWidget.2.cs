@@ -205,6 +205,7 @@ namespace DralaVel.Controls
                         numY - textSize.Height / 2);
                 }
             }
+            font.Dispose();
         }
 
         private void DrawHand(Graphics g, int cx, int cy, float length, float angle, Color color, float width, bool withShadow)
@@ -539,6 +540,7 @@ namespace DralaVel.Controls
             // ShowDialog blocks until the settings window closes. The window is given this widget,
             // which lets it call back into the Update methods.
             settingsForm.ShowDialog(this);
+            settingsForm.Dispose();
         }
 
         /// <summary>
@@ -592,6 +594,7 @@ namespace DralaVel.Controls
                         rk.DeleteValue("DralaVel");
                     }
                 }
+                rk.Close();
             }
             catch (Exception)
             {

@@ -209,6 +209,7 @@ namespace DralaVel.Controls
                         LineAlignment = StringAlignment.Center
                     };
                     g.DrawString(websiteText, websiteFont, textBrush, textRect, textFormat);
+                    textFormat.Dispose();
                 }
             }
             g.Restore(originalState);
@@ -292,6 +293,7 @@ namespace DralaVel.Controls
                         LineAlignment = StringAlignment.Center
                     };
                     g.DrawString(dateText, dateFont, textBrush, textRect, textFormat);
+                    textFormat.Dispose();
                 }
             }
             g.Restore(originalState);
@@ -362,6 +364,8 @@ namespace DralaVel.Controls
             // A new menu is built on each right-click, so the check mark always reflects the
             // current isTopMost.
             ContextMenuStrip contextMenu = new ContextMenuStrip();
+            // Each menu is released once it has closed and its click has run.
+            contextMenu.Closed += (s, e) => this.BeginInvoke((Action)contextMenu.Dispose);
             contextMenu.BackColor = Color.FromArgb(45, 45, 65);
             contextMenu.ForeColor = Color.White;
             ToolStripMenuItem topmostItem = new ToolStripMenuItem("Поверх всех окон");
@@ -517,6 +521,7 @@ namespace DralaVel.Controls
                         g.DrawString(b.Text, font, textBrush, new Rectangle(0, 0, size, size), sf);
                     }
                 }
+                sf.Dispose();
             };
 
             return btn;

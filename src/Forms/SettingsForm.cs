@@ -557,10 +557,12 @@ namespace DralaVel.Forms {
                 LineAlignment = StringAlignment.Center 
             };
 
-            using (Brush textBrush = new SolidBrush(Color.FromArgb(200, 200, 255))) {
+            using (Brush textBrush = new SolidBrush(Color.FromArgb(200, 200, 255)))
+            using (Font font = new Font("Segoe UI", 9F, FontStyle.Bold)) {
                 eventArgs.Graphics.DrawString(tc.TabPages[eventArgs.Index].Text, 
-                    new Font("Segoe UI", 9F, FontStyle.Bold), textBrush, rect, sf);
+                    font, textBrush, rect, sf);
             }
+            sf.Dispose();
         }
 
         private void SetupAlarmTabCompact(TabPage tab) {
