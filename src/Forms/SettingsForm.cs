@@ -610,7 +610,8 @@ namespace DralaVel.Forms {
 
             // In up-down mode the minute field wraps without carrying into the hour. This handler
             // adds the carry by comparing against the previously stored minute.
-            this.dtpAlarmTime.ValueChanged += delegate(object s, EventArgs e) {
+            EventHandler alarmTimeChanged = null;
+            alarmTimeChanged = delegate(object s, EventArgs e) {
                 DateTime selected = this.dtpAlarmTime.Value;
 
                 // Going up from 07:59 the picker shows 07:00, and this turns it into 08:00. From
@@ -631,18 +632,19 @@ namespace DralaVel.Forms {
                 DateTime fixedTime = new DateTime(selected.Year, selected.Month, selected.Day, 
                     selected.Hour, selected.Minute, 0);
 
-                // The widget is updated only when the time really changed. Writing the adjusted
-                // value back into the picker raises ValueChanged again, and that second pass finds
-                // the time equal and stops.
+                // The widget is updated only when the time really changed. The handler is taken
+                // off while the adjusted value is written back into the picker, so that write does
+                // not run it again.
                 if (fixedTime != this.alarmSettings.AlarmTime) {
                     this.alarmSettings.AlarmTime = fixedTime;
                     this.parentWidget.UpdateAlarmTime(this.alarmSettings.AlarmTime);
 
-                    this.dtpAlarmTime.ValueChanged -= delegate(object s2, EventArgs e2) { };
+                    this.dtpAlarmTime.ValueChanged -= alarmTimeChanged;
                     this.dtpAlarmTime.Value = fixedTime;
-                    this.dtpAlarmTime.ValueChanged += delegate(object s2, EventArgs e2) { };
+                    this.dtpAlarmTime.ValueChanged += alarmTimeChanged;
                 }
             };
+            this.dtpAlarmTime.ValueChanged += alarmTimeChanged;
 
             y += 42;
             AddLine(tab, x, y);
