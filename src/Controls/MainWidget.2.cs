@@ -423,14 +423,14 @@ namespace DralaVel.Controls
             // The form has no frame, so its client area is made equal to the full window size.
             this.ClientSize = this.Size;
             UpdateButtonsForSize(sizeType);
+            // DrawClock reads this value for font, inset and centre sizes, and it is also what
+            // gets saved.
+            currentDial.WidgetSize = sizeType;
             Invalidate();
             // Update and Refresh force an immediate repaint, so the resize does not show a stale
             // frame.
             Update();
             Refresh();
-            // DrawClock reads this value for font, inset and centre sizes, and it is also what
-            // gets saved.
-            currentDial.WidgetSize = sizeType;
             SaveSettings();
         }
 
