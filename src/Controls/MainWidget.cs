@@ -530,8 +530,8 @@ namespace DralaVel.Controls
         private void InitializeClock()
         {
             clockTimer = new Timer();
-            // Ticks arrive once a second. This is the only rate at which the alarm can see second
-            // zero.
+            // Ticks arrive once a second, so the first tick of the alarm minute comes within
+            // about a second of its start.
             clockTimer.Interval = 1000;
             clockTimer.Tick += OnTimerTick;
 
