@@ -159,23 +159,23 @@ namespace DralaVel.Controls
         }
 
         /// <summary>
-        /// In this method x is the font size in points and y is a horizontal shift. offsetX is how
-        /// far below the centre the badge sits. Example, default case with centerX 225: badgeX =
-        /// 225 - 60 + 10 = 175, and badgeY = centerY + 60.
+        /// fontSize is in points, shiftX moves the badge sideways and offsetY is how far below the
+        /// centre it sits. Example, default case with centerX 225: badgeX = 225 - 60 + 10 = 175,
+        /// and badgeY = centerY + 60.
         /// </summary>
         private void DrawWebsiteBadge(Graphics g, int centerX, int centerY)
         {
-            int width, height, x, y, offsetX;
+            int width, height, fontSize, shiftX, offsetY;
             switch (currentDial.WidgetSize)
             {
-                case 0: width = 80; height = 24; x = 9; y = 0; offsetX = 50; break;
-                case 1: width = 63; height = 20; x = 8; y = 0; offsetX = 25; break;
-                case 2: width = 50; height = 18; x = 7; y = 0; offsetX = 15; break;
-                default: width = 120; height = 24; x = 9; y = 10; offsetX = 60; break;
+                case 0: width = 80; height = 24; fontSize = 9; shiftX = 0; offsetY = 50; break;
+                case 1: width = 63; height = 20; fontSize = 8; shiftX = 0; offsetY = 25; break;
+                case 2: width = 50; height = 18; fontSize = 7; shiftX = 0; offsetY = 15; break;
+                default: width = 120; height = 24; fontSize = 9; shiftX = 10; offsetY = 60; break;
             }
             // Integer division, so an odd width shifts the badge half a pixel to the left.
-            int badgeX = centerX - width / 2 + y;
-            int badgeY = centerY + offsetX;
+            int badgeX = centerX - width / 2 + shiftX;
+            int badgeY = centerY + offsetY;
             Rectangle textRect = new Rectangle(badgeX, badgeY, width, height);
             // State is saved and restored so callers drawing after the badge see the same
             // transform and clip.
@@ -199,7 +199,7 @@ namespace DralaVel.Controls
                     g.DrawPath(borderPen, path);
                 }
             }
-            using (Font websiteFont = new Font("Segoe UI", x, FontStyle.Bold))
+            using (Font websiteFont = new Font("Segoe UI", fontSize, FontStyle.Bold))
             {
                 using (SolidBrush textBrush = new SolidBrush(Color.FromArgb(150, 200, 255)))
                 {
@@ -225,37 +225,37 @@ namespace DralaVel.Controls
             // system date near midnight.
             dateText = now.ToString("ddd dd MMM", new System.Globalization.CultureInfo("ru-RU"));
 
-            int width, height, y, offsetX, offsetY;
+            int width, height, fontSize, offsetX, offsetY;
 
-            // Here y is the font size. The three numbered sizes centre the badge above the dial.
-            // The default case shifts it 130 px left and 60 px down.
+            // The three numbered sizes centre the badge above the dial. The default case shifts it
+            // 130 px left and 60 px down.
             switch (currentDial.WidgetSize)
             {
                 case 0:
                     width = 120;
                     height = 24;
-                    y = 10;
+                    fontSize = 10;
                     offsetX = 0;   // по центру горизонтально
                     offsetY = -60; 
                     break;
                 case 1:
                     width = 95;
                     height = 20;
-                    y = 9;
+                    fontSize = 9;
                     offsetX = 0;   // по центру горизонтально
                     offsetY = -45; 
                     break;
                 case 2:
                     width = 80;
                     height = 18;
-                    y = 8;
+                    fontSize = 8;
                     offsetX = 0;   // по центру горизонтально
                     offsetY = -30; 
                     break;
                 default:
                     width = 100;
                     height = 24;
-                    y = 10;
+                    fontSize = 10;
                     offsetX = -130; 
                     offsetY = 60;  
                     break;
@@ -283,7 +283,7 @@ namespace DralaVel.Controls
                     g.DrawPath(borderPen, path);
                 }
             }
-            using (Font dateFont = new Font("Segoe UI", y, FontStyle.Bold))
+            using (Font dateFont = new Font("Segoe UI", fontSize, FontStyle.Bold))
             {
                 using (SolidBrush textBrush = new SolidBrush(Color.FromArgb(150, 200, 255)))
                 {
