@@ -58,28 +58,28 @@ namespace DralaVel.Controls
         private string GetSettingsPath()
         {
             // 1. СНАЧАЛА проверяем папку программы
-            string exeDir = Path.Combine(Application.StartupPath, "dralavel_settings.json");
-            if (File.Exists(exeDir))
+            string exeSettingsPath = Path.Combine(Application.StartupPath, "dralavel_settings.json");
+            if (File.Exists(exeSettingsPath))
             {
-                Console.WriteLine($"Найден файл настроек в папке программы: {exeDir}");
-                return exeDir;
+                Console.WriteLine($"Найден файл настроек в папке программы: {exeSettingsPath}");
+                return exeSettingsPath;
             }
 
             // 2. Если нет - проверяем AppData
-            string appData = Path.Combine(
+            string appDataSettingsPath = Path.Combine(
                 Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
                 "DralaVel",
                 "dralavel_settings.json");
 
-            if (File.Exists(appData))
+            if (File.Exists(appDataSettingsPath))
             {
-                Console.WriteLine($"Найден файл настроек в AppData: {appData}");
-                return appData;
+                Console.WriteLine($"Найден файл настроек в AppData: {appDataSettingsPath}");
+                return appDataSettingsPath;
             }
 
             // 3. Если нет ни там ни там - сохраняем в папку программы
-            Console.WriteLine($"Файл настроек не найден, будет создан в: {exeDir}");
-            return exeDir;
+            Console.WriteLine($"Файл настроек не найден, будет создан в: {exeSettingsPath}");
+            return exeSettingsPath;
         }
 
         /// <summary>
@@ -146,11 +146,11 @@ namespace DralaVel.Controls
             }
         }
 
-        private void SetDefaultSizeAndPosition()
+        private void SetDefaultSize()
         {
             // Используем минимальный размер (450x450 по умолчанию)
             this.Size = new Size(450, 450);
-            // Zero marks the minimum size, and it must match the 450x450 set on the form just
+            // Zero marks the standard size, and it must match the 450x450 set on the form just
             // above it.
             currentDial.WidgetSize = 0; // 0 = минимальный размер
         }
