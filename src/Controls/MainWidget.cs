@@ -22,7 +22,7 @@ namespace DralaVel.Controls
 
         private bool isTopMost = true;
         /// <summary>
-        /// Anything painted pure black becomes see-through, because line 64 makes black the
+        /// Anything painted pure black becomes see-through, because the constructor makes black the
         /// transparency key. Badge and button colours are kept off pure black for that reason.
         /// </summary>
         private string websiteText = "clock-widget.example";
