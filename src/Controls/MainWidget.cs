@@ -450,17 +450,17 @@ namespace DralaVel.Controls
             {
                 Button b = sender as Button;
                 Graphics g = e.Graphics;
-                g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+                g.SmoothingMode = SmoothingMode.AntiAlias;
                 // Clearing to Transparent outside the ellipse lets the form's transparency key
                 // show through the button's corners.
                 g.Clear(Color.Transparent);
 
                 int size = b.Width;
 
-                using (System.Drawing.Drawing2D.GraphicsPath shadowPath = new System.Drawing.Drawing2D.GraphicsPath())
+                using (GraphicsPath shadowPath = new GraphicsPath())
                 {
                     shadowPath.AddEllipse(2, 2, size - 4, size - 4);
-                    using (System.Drawing.Drawing2D.PathGradientBrush shadowBrush = new System.Drawing.Drawing2D.PathGradientBrush(shadowPath))
+                    using (PathGradientBrush shadowBrush = new PathGradientBrush(shadowPath))
                     {
                         shadowBrush.CenterColor = Color.FromArgb(60, 0, 0, 0);
                         shadowBrush.SurroundColors = new[] { Color.FromArgb(0, 0, 0, 0) };
@@ -468,14 +468,14 @@ namespace DralaVel.Controls
                     }
                 }
 
-                using (System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath())
+                using (GraphicsPath path = new GraphicsPath())
                 {
                     path.AddEllipse(0, 0, size - 2, size - 2);
-                    using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(
+                    using (LinearGradientBrush brush = new LinearGradientBrush(
                         new Rectangle(0, 0, size, size),
                         b.BackColor,
                         ControlPaint.Dark(b.BackColor, 0.3f),
-                        System.Drawing.Drawing2D.LinearGradientMode.Vertical))
+                        LinearGradientMode.Vertical))
                     {
                         g.FillPath(brush, path);
                     }
@@ -485,14 +485,14 @@ namespace DralaVel.Controls
                     int innerSize = size - 14;
                     if (innerSize > 0)
                     {
-                        using (System.Drawing.Drawing2D.GraphicsPath innerPath = new System.Drawing.Drawing2D.GraphicsPath())
+                        using (GraphicsPath innerPath = new GraphicsPath())
                         {
                             innerPath.AddEllipse(5, 5, innerSize, innerSize);
-                            using (System.Drawing.Drawing2D.LinearGradientBrush glossBrush = new System.Drawing.Drawing2D.LinearGradientBrush(
+                            using (LinearGradientBrush glossBrush = new LinearGradientBrush(
                                 new Rectangle(0, 0, size, size),
                                 Color.FromArgb(100, 255, 255, 255),
                                 Color.FromArgb(0, 255, 255, 255),
-                                System.Drawing.Drawing2D.LinearGradientMode.Vertical))
+                                LinearGradientMode.Vertical))
                             {
                                 g.FillPath(glossBrush, innerPath);
                             }
@@ -515,7 +515,7 @@ namespace DralaVel.Controls
                 {
                     // The glyph scales with the button and is never below 10 pt. Example: a 45 px
                     // button gives 15 pt.
-                    float textFontSize = System.Math.Max(10, size / 3);
+                    float textFontSize = Math.Max(10, size / 3);
                     using (Font font = new Font("Segoe UI", textFontSize))
                     {
                         g.DrawString(b.Text, font, textBrush, new Rectangle(0, 0, size, size), sf);
@@ -658,19 +658,19 @@ namespace DralaVel.Controls
                     else
                     {
                         Console.WriteLine("Не удалось воспроизвести файл, использую Beep");
-                        System.Media.SystemSounds.Beep.Play();
+                        SystemSounds.Beep.Play();
                     }
                 }
                 else
                 {
                     Console.WriteLine("Звуковой файл не найден, использую Beep");
-                    System.Media.SystemSounds.Beep.Play();
+                    SystemSounds.Beep.Play();
                 }
             }
             catch (Exception ex)
             {
                 Console.WriteLine("Ошибка воспроизведения: " + ex.Message);
-                System.Media.SystemSounds.Beep.Play();
+                SystemSounds.Beep.Play();
             }
         }
 
@@ -696,13 +696,13 @@ namespace DralaVel.Controls
                 else
                 {
                     Console.WriteLine("WMP не доступен");
-                    System.Media.SystemSounds.Beep.Play();
+                    SystemSounds.Beep.Play();
                 }
             }
             catch (Exception ex)
             {
                 Console.WriteLine($"MP3 ошибка: {ex.Message}");
-                System.Media.SystemSounds.Beep.Play();
+                SystemSounds.Beep.Play();
             }
         }
 

@@ -6,9 +6,9 @@ using DralaVel.Models;
 
 namespace DralaVel.Forms {
     public class SettingsForm : Form {
-        DralaVel.Controls.MainWidget parentWidget;
-        DralaVel.Models.DialModel currentSettings;
-        DralaVel.Models.AlarmSettings alarmSettings;
+        MainWidget parentWidget;
+        DialModel currentSettings;
+        AlarmSettings alarmSettings;
 
         TabControl tabControl;
         ComboBox cboTheme;
@@ -26,7 +26,7 @@ namespace DralaVel.Forms {
         System.Media.SoundPlayer previewPlayer;
         dynamic previewPlayerWmp = null;
 
-        public SettingsForm(DralaVel.Controls.MainWidget widget, DralaVel.Models.DialModel dialSettings, DralaVel.Models.AlarmSettings alarmSettingsData) {
+        public SettingsForm(MainWidget widget, DialModel dialSettings, AlarmSettings alarmSettingsData) {
             this.parentWidget = widget;
             // The form edits a clone, so the caller's DialModel stays untouched until ApplyChanges
             // hands a new copy to the widget. The alarm settings are not cloned, so edits to them
@@ -366,7 +366,7 @@ namespace DralaVel.Forms {
 
             // The combo is filled in the order GetPresetThemes returns. ThemeChanged relies on
             // that order when it maps SelectedIndex back to a theme.
-            foreach (DralaVel.Models.DialTheme theme in DralaVel.Models.DialTheme.GetPresetThemes()) {
+            foreach (DialTheme theme in DialTheme.GetPresetThemes()) {
                 this.cboTheme.Items.Add(theme.Name);
             }
 
@@ -460,7 +460,7 @@ namespace DralaVel.Forms {
             // may be missing on another one.
             System.Drawing.Text.InstalledFontCollection fonts = new System.Drawing.Text.InstalledFontCollection();
 
-            foreach (System.Drawing.FontFamily fontFamily in fonts.Families) {
+            foreach (FontFamily fontFamily in fonts.Families) {
                 this.cboFont.Items.Add(fontFamily.Name);
             }
 
@@ -928,7 +928,7 @@ namespace DralaVel.Forms {
         private void ThemeChanged(object sender, EventArgs eventArgs) {
             // The index works only while the combo items follow the order of GetPresetThemes, as
             // filled in SetupAppearanceTabCompact.
-            DralaVel.Models.DialTheme selectedTheme = DralaVel.Models.DialTheme.GetPresetThemes()[this.cboTheme.SelectedIndex];
+            DialTheme selectedTheme = DialTheme.GetPresetThemes()[this.cboTheme.SelectedIndex];
 
             this.currentSettings.DialBackgroundColor = selectedTheme.DialBackgroundColor;
             this.currentSettings.DialBorderColor1 = selectedTheme.DialBorderColor1;
