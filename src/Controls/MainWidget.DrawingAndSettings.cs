@@ -1,13 +1,9 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using System.Linq;
-using System.Media;
 using System.Windows.Forms;
 using DralaVel.Forms;
 using DralaVel.Models;
-using NAudio.Wave;
-using Newtonsoft.Json;
 using Microsoft.Win32; // для реестра
 
 namespace DralaVel.Controls

@@ -1,12 +1,9 @@
 using DralaVel.Models;
-using Microsoft.Win32;
 using Newtonsoft.Json;
-using NAudio.Wave;
 using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using Timer = System.Windows.Forms.Timer;
 
 namespace DralaVel.Controls
 {

@@ -2,12 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
-using System.Drawing.Drawing2D;
-using NAudio.Wave;
-using System.Timers;
 using Newtonsoft.Json;
-using Microsoft.Win32;
-using System.Media;
 
 namespace DralaVel.Controls
 {
