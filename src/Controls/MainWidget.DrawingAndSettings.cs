@@ -338,9 +338,7 @@ namespace DralaVel.Controls
         public void UpdateAlarmTime(DateTime newTime)
         {
             // Seconds and sub-seconds are dropped, so the alarm time is always on a whole minute.
-            DateTime alarmDateTime = new DateTime(newTime.Year, newTime.Month, newTime.Day, newTime.Hour, newTime.Minute, 0);
-
-            alarmSettings.AlarmTime = alarmDateTime;
+            alarmSettings.AlarmTime = new DateTime(newTime.Year, newTime.Month, newTime.Day, newTime.Hour, newTime.Minute, 0);
             Invalidate();
             SaveSettings();
         }

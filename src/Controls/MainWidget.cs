@@ -545,9 +545,8 @@ namespace DralaVel.Controls
 
         public DateTime GetCurrentTimeWithOffset()
         {
-            DateTime now = DateTime.Now;
             // Offsets are added to local time. Example: +3 h and -30 min turns 10:00 into 12:30.
-            return now.AddHours(currentDial.TimeOffsetHours).AddMinutes(currentDial.TimeOffsetMinutes);
+            return DateTime.Now.AddHours(currentDial.TimeOffsetHours).AddMinutes(currentDial.TimeOffsetMinutes);
         }
 
         private void OnTimerTick(object sender, EventArgs e)
