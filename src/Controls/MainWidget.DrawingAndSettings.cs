@@ -161,18 +161,17 @@ namespace DralaVel.Controls
             for (int i = 1; i <= 12; i++)
             {
                 double angle = i * 30 * Math.PI / 180 - Math.PI / 2;
-                int numRadius;
+                int numInset;
                 switch (currentDial.WidgetSize)
                 {
-                    case 0: numRadius = 25; break;
-                    case 1: numRadius = 20; break;
-                    case 2: numRadius = 16; break;
-                    default: numRadius = 25; break;
+                    case 0: numInset = 25; break;
+                    case 1: numInset = 20; break;
+                    case 2: numInset = 16; break;
+                    default: numInset = 25; break;
                 }
-                // Numbers sit numRadius pixels inside the rim. Smaller widgets use a smaller inset
-                // so the digits stay inside the border.
-                int numX = (int)(cx + (radius - numRadius) * Math.Cos(angle));
-                int numY = (int)(cy + (radius - numRadius) * Math.Sin(angle));
+                // Smaller widgets use a smaller inset so the digits stay inside the border.
+                int numX = (int)(cx + (radius - numInset) * Math.Cos(angle));
+                int numY = (int)(cy + (radius - numInset) * Math.Sin(angle));
                 string numText = i.ToString();
                 // The measured size is used to centre each number on its point instead of hanging
                 // it from the top-left corner.
